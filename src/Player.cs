@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -441,13 +440,12 @@ namespace Airships_
                     break;
             }
 
+            //Draw the upgrade screen and the selected option
+            s.Draw(upgradeImg, new Vector2(0, upHeightBound), Color.White);
             if(ready)
             {
                 s.DrawString(gamefont, "READY!", new Vector2(30, upHeightBound + 160), Color.Black, 0, Vector2.Zero, 1f, 0, 0.5f);
             }
-
-            //Draw the upgrade screen and the selected option
-            s.Draw(upgradeImg, new Vector2(0, upHeightBound), Color.White);
             s.DrawString(gamefont, img, new Vector2(30, upHeightBound + 130), Color.Black, 0, Vector2.Zero, 1f, 0, 0.5f);
 
             s.DrawString(gamefont, "Ponies: "+String.Format("{0:d}", ponies), new Vector2(30, upHeightBound + 200), Color.Black, 0, Vector2.Zero, 0.5f, 0, .5f);
