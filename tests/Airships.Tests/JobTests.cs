@@ -15,19 +15,9 @@ public class JobTests
 
     static void Press(Player p, Keys key) => p.UpdateUpgrade(Rig.Frame, Rig.Held(key), Rig.None);
 
-    static Field EmptyField(out Player p1, out Player p2)
-    {
-        p1 = Rig.P1();
-        p2 = Rig.P2();
-        Field f = Rig.Field(p1, p2);
-        Rig.Empty(p1);
-        Rig.Empty(p2);
-        return f;
-    }
-
     static Field MenuField(out Player p1, out Player p2)
     {
-        Field f = EmptyField(out p1, out p2);
+        Field f = Rig.EmptyField(out p1, out p2);
         Rig.Set(f, "starting", false);
         Rig.Set(f, "upgrade", true);
         return f;
@@ -36,7 +26,7 @@ public class JobTests
     [Fact]
     public void CountdownHoldsBothShipsForThreeSecondsThenStartsTheRace()
     {
-        Field f = EmptyField(out Player p1, out Player p2);
+        Field f = Rig.EmptyField(out Player p1, out Player p2);
         for (int i = 0; i < 187; i++) f.Update(Rig.Frame);
         Assert.True(Rig.Get<bool>(f, "starting"));
         f.Update(Rig.Frame);
@@ -49,7 +39,7 @@ public class JobTests
     [Fact]
     public void RaceAcceleratesScrollsAndSteersInsideTheLane()
     {
-        Field f = EmptyField(out Player p1, out Player p2);
+        Field f = Rig.EmptyField(out Player p1, out Player p2);
         Rig.Race(f);
         for (int i = 0; i < 200; i++) f.Update(Rig.Frame);
         Assert.Equal(15, p1.getSpeed());
@@ -154,7 +144,7 @@ public class JobTests
     [Fact]
     public void FourthBombHitKillsAndStopsThePlayer()
     {
-        Field f = EmptyField(out Player p1, out Player p2);
+        Field f = Rig.EmptyField(out Player p1, out Player p2);
         bomb[] bombs = { Rig.Bomb().copy(20), Rig.Bomb().copy(20), Rig.Bomb().copy(20), Rig.Bomb().copy(2000) };
         Rig.Lane(p1, bombs);
         foreach (bomb b in bombs) b.setVert(109);
@@ -174,7 +164,7 @@ public class JobTests
     [Fact]
     public void FirstAliveFinisherWinsTheBonusOnceAndTheMenuOpensTwoSecondsLater()
     {
-        Field f = EmptyField(out Player p1, out Player p2);
+        Field f = Rig.EmptyField(out Player p1, out Player p2);
         Rig.Race(f);
         Rig.Set(p1, "sysDist", 15000f);
         while (!p1.isFinished()) f.Update(Rig.Frame);

@@ -15,7 +15,6 @@ using Microsoft.Xna.Framework.Input;
 static class Rig
 {
     static readonly object gate = new object();
-    static Game host;
     static GraphicsDeviceManager manager;
 
     public static GraphicsDevice Device
@@ -26,8 +25,7 @@ static class Rig
             {
                 if (manager == null)
                 {
-                    host = new Game();
-                    manager = new GraphicsDeviceManager(host);
+                    manager = new GraphicsDeviceManager(new Game());
                     ((IGraphicsDeviceManager)manager).CreateDevice();
                 }
                 return manager.GraphicsDevice;
@@ -37,7 +35,7 @@ static class Rig
 
     public static Texture2D Tex(int w, int h) => new Texture2D(Device, w, h);
 
-    public static GameTime Frame = new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(16));
+    public static readonly GameTime Frame = new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(16));
 
     public static KeyboardState Held(params Keys[] keys) => new KeyboardState(keys);
 
@@ -58,6 +56,17 @@ static class Rig
         scrollingBackground high = new scrollingBackground();
         high.Load(Device, Tex(800, 300), 0);
         return new Field(Bomb(), new cloud(Tex(96, 48)), Qte(), new coins(Tex(32, 32)), p1, p2, low, high, null, Tex(16, 218));
+    }
+
+    /// <summary>A Field whose players' lanes are empty, so nothing random is hit.</summary>
+    public static Field EmptyField(out Player p1, out Player p2)
+    {
+        p1 = P1();
+        p2 = P2();
+        Field f = Field(p1, p2);
+        Empty(p1);
+        Empty(p2);
+        return f;
     }
 
     /// <summary>Runs Field.Update through the countdown until the race is running.</summary>

@@ -96,10 +96,7 @@ public class RuleTests
     [Fact]
     public void BothDeadIsADrawWithoutBonus()
     {
-        Player p1 = Rig.P1(), p2 = Rig.P2();
-        Field f = Rig.Field(p1, p2);
-        Rig.Empty(p1);
-        Rig.Empty(p2);
+        Field f = Rig.EmptyField(out Player p1, out Player p2);
         Rig.Race(f);
         Rig.Set(p1, "health", 0);
         Rig.Set(p2, "health", 0);
