@@ -32,7 +32,7 @@ namespace Airships_
             this.bg = background;
             screenWidth = device.Viewport.Width;
             int screenHeight = device.Viewport.Height;
-            this.origin = new Vector2(0, Convert.ToSingle(y));
+            this.origin = new Vector2(0, y);
             // The texture is drawn with origin subtracted from this point, so its top edge sits at
             // half the screen height minus y. With a 600 pixel viewport, a y of 100 puts it at
             // 200.
