@@ -140,28 +140,28 @@ namespace Airships_
         public void setLists(List<bomb> b, List<cloud> c, List<QuickTimeEvent> q, List<coins> co, Texture2D f, float fl)
         {
             bombList = new List<bomb>(b);
-            foreach(bomb send in bombList)
+            foreach(bomb bomb in bombList)
             {
                 //Give each bomb a random height within the lane
-                send.setVert((float)rng.NextDouble() * 177f + upHeightBound);
+                bomb.setVert((float)rng.NextDouble() * 177f + upHeightBound);
             }
             cloudList = new List<cloud>(c);
-            foreach (cloud send in cloudList)
+            foreach (cloud cloud in cloudList)
             {
                 //Give each cloud a random height within the lane
-                send.setVert((float)rng.NextDouble() * 177f + upHeightBound);
+                cloud.setVert((float)rng.NextDouble() * 177f + upHeightBound);
             }
             qteList = new List<QuickTimeEvent>(q);
-            foreach(QuickTimeEvent send in qteList)
+            foreach(QuickTimeEvent qte in qteList)
             {
                 //Place each QTE at the top of the lane
-                send.setHeight(upHeightBound);
+                qte.setHeight(upHeightBound);
             }
             coinList = new List<coins>(co);
-            foreach(coins send in coinList)
+            foreach(coins coin in coinList)
             {
                 //Give each coin a random height within the lane
-                send.setVert((float)rng.NextDouble() * 177f + upHeightBound);
+                coin.setVert((float)rng.NextDouble() * 177f + upHeightBound);
             }
             finish = f;
             finishLine = fl;
@@ -419,24 +419,24 @@ namespace Airships_
         /// </summary>
         public void DrawUpgrade(SpriteBatch s)
         {
-            string img = "";
+            string option = "";
             //Print the selected option
             switch(selectedUpgrade)
             {
                 case 0:
-                    img = "BOOST";
+                    option = "BOOST";
                     break;
                 case 1:
-                    img = "SHIELD";
+                    option = "SHIELD";
                     break;
                 case 2:
-                    img = "CONTROL";
+                    option = "CONTROL";
                     break;
                 case 3:
-                    img = "ACCELERATION";
+                    option = "ACCELERATION";
                     break;
                 case 4:
-                    img = "DONE";
+                    option = "DONE";
                     break;
             }
 
@@ -446,7 +446,7 @@ namespace Airships_
             {
                 s.DrawString(gamefont, "READY!", new Vector2(30, upHeightBound + 160), Color.Black, 0, Vector2.Zero, 1f, 0, 0.5f);
             }
-            s.DrawString(gamefont, img, new Vector2(30, upHeightBound + 130), Color.Black, 0, Vector2.Zero, 1f, 0, 0.5f);
+            s.DrawString(gamefont, option, new Vector2(30, upHeightBound + 130), Color.Black, 0, Vector2.Zero, 1f, 0, 0.5f);
 
             s.DrawString(gamefont, "Ponies: "+String.Format("{0:d}", ponies), new Vector2(30, upHeightBound + 200), Color.Black, 0, Vector2.Zero, 0.5f, 0, .5f);
             s.DrawString(gamefont, "Boosts Cost 2 Everything Else Costs 3", new Vector2(30, upHeightBound + 220), Color.Black, 0, Vector2.Zero, 0.5f, 0, .5f);
